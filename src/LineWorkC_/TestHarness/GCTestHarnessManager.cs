@@ -144,7 +144,7 @@ namespace Brimeto.SCS900.TestHarness
 			Application = application;
 
 			//test harness clients might be DLLs in the software package directory
-			String workflowDLLName = NLMiscFunctions.ApplicationPath + "\\libtprq.dll";
+			String workflowDLLName = Path.Combine(NLMiscFunctions.ApplicationPath, "libtprq.dll");
 			if (File.Exists(workflowDLLName))
 			{
 				return LoadTestClient(workflowDLLName);
