@@ -59,7 +59,7 @@ namespace Brimeto.SCS900.TestHarness
 		{
 			if (eventName == "TakeScreenShot")
 			{
-				NLSmartBitmap snapshot = default(NLSmartBitmap);
+				NLSmartBitmap snapshot = null;
 				TakeScreenshot(ref snapshot);
 
 				// make sure output dir exists
@@ -92,7 +92,7 @@ namespace Brimeto.SCS900.TestHarness
 					// assembly entry point, and we're done
 					for (int j = 0; j < testImplInterfaces.Length; ++j)
 					{
-						if (((Type)testImplInterfaces.GetValue(j)).ToString().CompareTo("Brimeto.SCS900.TestHarness.ITestClient") == 0)
+						if (testImplInterfaces[j].ToString() == "Brimeto.SCS900.TestHarness.ITestClient")
 						{
 							return type;
 						}
@@ -155,7 +155,7 @@ namespace Brimeto.SCS900.TestHarness
 				TestClient = SCS900TestClient.CreateIfEnabled(Path.Combine(AllSiteSettings.ProjectPath, "TestClient.xml"));
 				if (TestClient != null)
 				{
-					TestClient.OnClientEvent += new OnClientEventHandler(MyOnAppEvents);
+					TestClient.OnClientEvent += MyOnAppEvents;
 				}
 			}
 			if (TestClient != null)
