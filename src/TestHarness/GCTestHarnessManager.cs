@@ -55,7 +55,7 @@ namespace Brimeto.SCS900.TestHarness
 
 		// ----- PRIVATE FUNCTIONS ------------------------------------------------------
 
-		private void MyOnAppEvents(String eventName, params Object[] args)
+		private void OnTestClientEvent(String eventName, params Object[] args)
 		{
 			if (eventName == "TakeScreenShot")
 			{
@@ -74,8 +74,8 @@ namespace Brimeto.SCS900.TestHarness
 			}
 		}
 		
-		// find all the entry point classes in an assembly
-		private Type FindTestAssemblyEntryPoints(Assembly testAssembly)
+		// find the entry point class in an assembly
+		private Type FindTestAssemblyEntryPoint(Assembly testAssembly)
 		{
 			Type[] allTypesInTestAssembly = testAssembly.GetTypes();
 			
@@ -114,7 +114,7 @@ namespace Brimeto.SCS900.TestHarness
 			{
 				Assembly testAssembly = Assembly.LoadFrom(clientDllName);
         
-				Type testAssemblyEntryPoint = FindTestAssemblyEntryPoints(testAssembly);
+				Type testAssemblyEntryPoint = FindTestAssemblyEntryPoint(testAssembly);
         
 				if (testAssemblyEntryPoint == null)
 				{
@@ -144,10 +144,10 @@ namespace Brimeto.SCS900.TestHarness
 			Application = application;
 
 			//test harness clients might be DLLs in the software package directory
-			String workflowDLLName = Path.Combine(NLMiscFunctions.ApplicationPath, "libtprq.dll");
-			if (File.Exists(workflowDLLName))
+			String clientDllName = Path.Combine(NLMiscFunctions.ApplicationPath, "libtprq.dll");
+			if (File.Exists(clientDllName))
 			{
-				return LoadTestClient(workflowDLLName);
+				return LoadTestClient(clientDllName);
 			}
 			
 			if (AllSiteSettings.ProjectPath != null)
@@ -155,7 +155,7 @@ namespace Brimeto.SCS900.TestHarness
 				TestClient = SCS900TestClient.CreateIfEnabled(Path.Combine(AllSiteSettings.ProjectPath, "TestClient.xml"));
 				if (TestClient != null)
 				{
-					TestClient.OnClientEvent += MyOnAppEvents;
+					TestClient.OnClientEvent += OnTestClientEvent;
 				}
 			}
 			if (TestClient != null)
