@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Brimeto.Notelib;
-using Brimeto.SCS900.TestHarness;
 using Brimeto.SCS900.Testing.API;
 
 namespace Brimeto.SCS900.Testing.API
